@@ -71,7 +71,7 @@ public class DataManager: MonoBehaviour
 
         // Settings restored here must exist before anything reads SoundMuted or ControlMode.
         GameFlowController.SoundMuted = playerData.muted;
-        InteractionController.ControlMode = playerData.joystick ? ControlMode.Joystick : ControlMode.Touchpad;
+        InteractionController.ControlMode = playerData.joystick ? ControlMode.JOYSTICK : ControlMode.CARDBOARD;
     }
     
     void LoadPlayerData()

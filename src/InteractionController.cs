@@ -30,7 +30,7 @@ public class InteractionController : MonoBehaviour {
         get { return controlMode; }
         set {
             controlMode = value;
-            if (controlMode == ControlMode.KEYBOARD) {
+            if (controlMode == ControlMode.JOYSTICK) {
                 // Switching to keyboard makes the next joystick press pick the joystick click key
                 // again.
                 detectingJoystick = true;
@@ -79,7 +79,7 @@ public class InteractionController : MonoBehaviour {
     }
 
     /** This mehtod is used for custom addapted click system for this game */
-    internal static bool Clicked(bool ignoreRestriction) {
+    internal static bool Clicked(bool ignoreRestriction = false) {
         if (InteractionDisabled) {
             // When disabled, a click only passes with ignoreRestriction set and a key pressed this
             // frame.
@@ -120,7 +120,7 @@ public class InteractionController : MonoBehaviour {
 
     /** Gets new mode based on current mode state, and then changes pointer behaviour */
     internal static void ToggleControlMode() {
-        ControlMode = IsCardboardSet() ? ControlMode.KEYBOARD : ControlMode.CARDBOARD;
+        ControlMode = IsCardboardSet() ? ControlMode.JOYSTICK : ControlMode.CARDBOARD;
     }
 
     /**

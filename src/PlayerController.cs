@@ -37,7 +37,7 @@ public class PlayerController : MonoBehaviour {
 	void Update() {
 		TryToMove();
 		if (ballInHand != null) {
-			if (InteractionController.Clicked(fromHand: true))
+			if (InteractionController.Clicked(ignoreRestriction: true))
 				DropItem();
 		} else if (InteractionController.Clicked()) {
             TryToInteract();
