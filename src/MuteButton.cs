@@ -13,7 +13,7 @@ public class MuteButton : UIButton {
 
     /** Sets up images at start. */
     private void Start() {
-        // Needs two Image components under child 0, in unmuted then muted order.
+        // Needs two Image components under child 0, in muted then unmuted order.
         Image[] tuple = transform.GetChild(0).GetComponentsInChildren<Image>();
         // first is always the picture currently showing; it fades out while second fades in.
         first = tuple[GameFlowController.SoundMuted ? 0 : 1];
