@@ -19,6 +19,16 @@ public sealed class Session : IDisposable
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
         .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToArray();
 
+    /// <summary>Starts the selected level from the menu.</summary>
+    public static readonly string[] Play = { "look StartButton", "key RightShift", "wait 3" };
+
+    /// <summary>Takes a ball of the kind from its spawn, drops it into the bucket and fires.</summary>
+    public static string[] Throw(string kind)
+    {
+        string ball = kind + "Ball(Clone)";
+        return new[] { "look " + ball, "key RightShift", "key RightShift", "move " + ball + " Bucket", "look FireButton", "key RightShift", "wait 1" };
+    }
+
     public readonly List<string> Lines = new List<string>();
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
