@@ -92,6 +92,7 @@ public static class Host
     {
         GameObject a = Find(words[1]), b = Find(words[2]);
         Collider colliderA = a.GetComponent<Collider>(), colliderB = b.GetComponent<Collider>();
+        if (colliderA == null || colliderB == null) throw new ArgumentException("no collider on " + (colliderA == null ? a : b).name);
         Engine.SendMessage(a, message, collision ? new Collision(colliderB) : (object)colliderB);
         Engine.SendMessage(b, message, collision ? new Collision(colliderA) : (object)colliderA);
     }

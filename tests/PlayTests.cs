@@ -20,13 +20,13 @@ public class PlayTests
 
         game.Run("wait 1", "look ExplosiveBall(Clone)", "key RightShift", "key RightShift", "wait 2.9");
         Assert.Equal("1", Session.Get<Text>("ExplosiveLimit").text);
-        Assert.Equal(0, Session.At("ExplosiveHolder").childCount);
+        Assert.Null(Session.At("ExplosiveHolder").GetComponentInChildren<BallBehaviour>());
         game.Run("wait 0.2");
-        Assert.Equal(1, Session.At("ExplosiveHolder").childCount);
+        Assert.NotNull(Session.At("ExplosiveHolder").GetComponentInChildren<BallBehaviour>());
 
         game.Run("look ExplosiveBall(Clone)", "key RightShift", "key RightShift", "wait 4");
         Assert.Equal("0", Session.Get<Text>("ExplosiveLimit").text);
-        Assert.Equal(0, Session.At("ExplosiveHolder").childCount);
+        Assert.Null(Session.At("ExplosiveHolder").GetComponentInChildren<BallBehaviour>());
     }
 
     [Fact]

@@ -29,12 +29,9 @@ namespace UnityEngine
     {
         readonly List<(double at, string method)> pending = new List<(double, string)>();
 
-        public string state { get; private set; }
-
         public void Play(string stateName)
         {
             if (!enabled) return;
-            state = stateName;
             pending.Clear();
             Engine.Report("anim " + name + " " + stateName);
             if (Engine.clips.TryGetValue(stateName, out AnimationClip clip))
@@ -245,7 +242,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Engine.Report("log " + message); }
         public static void LogWarning(object message) { Engine.Report("warning " + message); }
         public static void LogError(object message) { Engine.Report("error " + message); }
     }

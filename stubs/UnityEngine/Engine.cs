@@ -207,7 +207,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the most derived declaration of the named method on one component.</summary>
-        public static void Send(Component target, string method, object argument = null)
+        internal static void Send(Component target, string method, object argument = null)
         {
             var key = Tuple.Create(target.GetType(), method);
             if (!methods.TryGetValue(key, out MethodInfo info))
@@ -292,9 +292,7 @@ namespace UnityEngine
 
     enum Phase { FixedStep, Update, EndOfFrame }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -305,19 +303,18 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate { }
+    public sealed class WaitForEndOfFrame { }
 
     public static class Time
     {
         public static float deltaTime { get { return 0.02f; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
-        public static float time { get { return (float)Engine.time; } }
     }
 }

@@ -164,7 +164,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
         public static float Clamp01(float value) { return Clamp(value, 0, 1); }

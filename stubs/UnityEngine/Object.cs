@@ -131,7 +131,6 @@ namespace UnityEngine
         Quaternion localRot = Quaternion.identity;
 
         public Transform parent { get; private set; }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         internal IEnumerable<Transform> Subtree()
