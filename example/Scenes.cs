@@ -176,7 +176,7 @@ public static class Scenes
         Button<UIButton>("StartButton", menu, 0, -0.5f, 0, ButtonAction.START);
         Button<UIButton>("ExitButton", menu, 1, -0.5f, 0, ButtonAction.EXIT);
         Button<UIButton>("InfoButton", menu, -1, -0.5f, 0, ButtonAction.INFO);
-        Node("InfoPanel", menu, -2, 0.5f).AddComponent<InfoPanel>().gameObject.AddComponent<Animator>();
+        Label<Animator>("InfoPanel", menu, -2, 0.5f).gameObject.AddComponent<InfoPanel>();
 
         // The muted picture first, the unmuted one second, which shows at first.
         Transform pictures = Node("Pictures", Button<MuteButton>("MuteButton", menu, 2, -0.5f, 0).transform).transform;
@@ -218,8 +218,9 @@ public static class Scenes
         GameObject bottom = Node("Bottom", null, 0, -10, 0, GameConstants.TAG_BOTTOM);
         bottom.AddComponent<Collider>().transform.localScale = new Vector3(200, 1, 200);
         bottom.AddComponent<BottomScript>();
-        Node("SlowZone", null, -3, 0, 3).AddComponent<Collider>().gameObject.AddComponent<CommonCollision>().customSlowCoeff = 0.5f;
-        Node("Mud", null, 3, 0, 3).AddComponent<Collider>().gameObject.AddComponent<CommonCollision>();
+        Label<Collider>("SlowZone", null, -3).gameObject.AddComponent<CommonCollision>().customSlowCoeff = 0.5f;
+        // The mud has no coefficient of its own and slows by the default.
+        Label<Collider>("Mud", null, 3).gameObject.AddComponent<CommonCollision>();
 
         for (int i = 0; i < balls.Length; i++)
         {
@@ -304,6 +305,8 @@ public static class Scenes
         container.windVane.windDirectionObject = Node("WindDirection", vane.transform).transform;
         container.windVane.windSpeedObject = Node("WindSpeed", vane.transform, 0, 1).transform;
 
-        Label<Text>("HintText", Node("HintBoard", null, -2, 2, 4).transform).gameObject.transform.parent.gameObject.AddComponent<TextUpdater>();
+        GameObject hints = Node("HintBoard", null, -2, 2, 4);
+        Label<Text>("HintText", hints.transform);
+        hints.AddComponent<TextUpdater>();
     }
 }
