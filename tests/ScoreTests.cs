@@ -113,12 +113,16 @@ public class ScoreTests
     public void TheLastLevelShowsGameOverAndLevelsPastTheReadyOnesStayLocked()
     {
         using var game = new Session("send DataManager UnlockAll");
-        game.Restart(Session.Play);
+        game.Restart("look MuteButton", "key RightShift");
+        game.Run(Session.Play);
         game.Run(complete);
         Assert.Contains("anim GameOverButton ButtonAppear", game.Lines);
         Assert.False(Engine.Find("NextButton").activeSelf);
-        game.Run("look GameOverButton", "key RightShift", "wait 11", "key RightShift", "wait 1");
+        game.Run("look GameOverButton", "key RightShift", "wait 6", "key RightShift", "wait 1");
+        Assert.Single(game.Lines, "particles Fireworks1");
+        game.Run("wait 1", "key RightShift", "wait 1");
         Assert.Equal(2, game.Lines.Count(line => line == "particles Fireworks1"));
+        Assert.DoesNotContain("sound WinEvent WinMusic", game.Lines);
 
         game.Run("send DataManager ClearLevelsData", "look MenuButton", "key RightShift", "wait 3");
         game.Run(Session.Play);
