@@ -63,7 +63,9 @@ public static class Host
                     moved.transform.position = Find(words[2]).transform.position;
                     if (moved.GetComponent<Rigidbody>() != null) moved.GetComponent<Rigidbody>().velocity = Vector3.zero;
                     break;
-                case "send": Engine.SendMessage(Find(words[1]), words[2]); break;
+                case "send":
+                    if (!Engine.SendMessage(Find(words[1]), words[2])) Engine.Report("? no " + words[2] + " on " + words[1]);
+                    break;
                 case "show": Engine.Report(Show(Find(words[1]))); break;
                 case "wait": Wait(Number(words[1])); break;
                 default: Engine.Report("? unknown command " + words[0]); break;

@@ -207,7 +207,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the most derived declaration of the named method on one component.</summary>
-        internal static void Send(Component target, string method, object argument = null)
+        internal static bool Send(Component target, string method, object argument = null)
         {
             var key = Tuple.Create(target.GetType(), method);
             if (!methods.TryGetValue(key, out MethodInfo info))
@@ -217,16 +217,16 @@ namespace UnityEngine
                         .FirstOrDefault(m => m.Name == method);
                 methods[key] = info;
             }
-            if (info == null) return;
+            if (info == null) return false;
             try { info.Invoke(target, info.GetParameters().Length == 0 ? null : new[] { argument }); }
             catch (TargetInvocationException e) { ReportException(e.InnerException); }
+            return true;
         }
 
-        /// <summary>Sends the named method to every script on the object.</summary>
-        public static void SendMessage(GameObject go, string method, object argument = null)
+        /// <summary>Sends the named method to every script on the object; false when none has it.</summary>
+        public static bool SendMessage(GameObject go, string method, object argument = null)
         {
-            foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().ToList())
-                Send(behaviour, method, argument);
+            return go.components.OfType<MonoBehaviour>().ToList().Count(behaviour => Send(behaviour, method, argument)) > 0;
         }
 
         static void ReportException(Exception e)
