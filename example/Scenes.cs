@@ -26,13 +26,13 @@ public static class Scenes
     public static void Setup()
     {
         Engine.SceneSetup = Build;
-        Engine.AddClip(GameConstants.ANIM_UI_BUTTON_CLICK, 0.3f, (0f, "OnButtonDown"), (0.3f, "Action"));
-        Engine.AddClip(GameConstants.ANIM_FIRE_BUTTON, 0.3f, (0f, "OnButtonDown"), (0.3f, "Action"));
-        Engine.AddClip(GameConstants.ANIM_TOGGLE_DOWN, 0.5f, (0f, "OnButtonDown"), (0.5f, "InvokeToggleAction"));
-        Engine.AddClip(GameConstants.ANIM_TOGGLE_UP, 0.5f, (0f, "OnButtonDown"), (0.5f, "InvokeToggleAction"));
-        Engine.AddClip(GameConstants.ANIM_LEVEL_SET_SWAP, GameConstants.TIME_ANIM_LEVEL_SET, (GameConstants.TIME_ANIM_LEVEL_SET / 2, "SwapSet"));
-        Engine.AddClip(GameConstants.ANIM_ARROW_DISABLE, GameConstants.TIME_ANIM_LEVEL_SET, (GameConstants.TIME_ANIM_LEVEL_SET, "Action"));
-        Engine.AddClip(GameConstants.ANIM_CATAPULT_FIRE, 1f, (0.3f, "GrabBall"), (0.6f, "ThrowBall"));
+        Engine.AddClip(GameConstants.ANIM_UI_BUTTON_CLICK, (0f, "OnButtonDown"), (0.3f, "Action"));
+        Engine.AddClip(GameConstants.ANIM_FIRE_BUTTON, (0f, "OnButtonDown"), (0.3f, "Action"));
+        Engine.AddClip(GameConstants.ANIM_TOGGLE_DOWN, (0f, "OnButtonDown"), (0.5f, "InvokeToggleAction"));
+        Engine.AddClip(GameConstants.ANIM_TOGGLE_UP, (0f, "OnButtonDown"), (0.5f, "InvokeToggleAction"));
+        Engine.AddClip(GameConstants.ANIM_LEVEL_SET_SWAP, (GameConstants.TIME_ANIM_LEVEL_SET / 2, "SwapSet"));
+        Engine.AddClip(GameConstants.ANIM_ARROW_DISABLE, (GameConstants.TIME_ANIM_LEVEL_SET, "Action"));
+        Engine.AddClip(GameConstants.ANIM_CATAPULT_FIRE, (0.3f, "GrabBall"), (0.6f, "ThrowBall"));
         balls = Enumerable.Range(0, ballNames.Length).Select(i => Engine.BuildPrefab(() => Ball((BallType)i))).ToArray();
         towers = Enumerable.Range(0, GameConstants.LEVELS_COUNT).Select(i => Engine.BuildPrefab(() => Tower(i))).ToArray();
     }

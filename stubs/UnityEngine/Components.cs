@@ -17,12 +17,6 @@ namespace UnityEngine
         }
     }
 
-    internal class AnimationClip
-    {
-        internal float length;
-        internal (float time, string method)[] events;
-    }
-
     /// <summary>Plays states by name; a state's clip events, which the host gives as clip data, are
     /// sent to this object's scripts at their times.</summary>
     public class Animator : Behaviour
@@ -34,8 +28,8 @@ namespace UnityEngine
             if (!enabled) return;
             pending.Clear();
             Engine.Report("anim " + name + " " + stateName);
-            if (Engine.clips.TryGetValue(stateName, out AnimationClip clip))
-                pending.AddRange(clip.events.Select(e => (Engine.time + e.time, e.method)));
+            if (Engine.clips.TryGetValue(stateName, out var events))
+                pending.AddRange(events.Select(e => (Engine.time + e.time, e.method)));
         }
 
         internal void Tick()

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+        internal static readonly Dictionary<string, (float time, string method)[]> clips = new Dictionary<string, (float, string)[]>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<GameObject, double>> destroys = new List<KeyValuePair<GameObject, double>>();
         static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
@@ -43,10 +43,10 @@ namespace UnityEngine
             GvrPointerInputModule.target = null;
         }
 
-        /// <summary>An animation clip: its length and the methods its events call at their times.</summary>
-        public static void AddClip(string state, float length, params (float time, string method)[] events)
+        /// <summary>An animation clip's events: the methods they call and their times into the clip.</summary>
+        public static void AddClip(string state, params (float time, string method)[] events)
         {
-            clips[state] = new AnimationClip { length = length, events = events };
+            clips[state] = events;
         }
 
         /// <summary>Builds an object outside the scene: no Awake or Start, not found, kept on scene changes.</summary>
@@ -113,9 +113,9 @@ namespace UnityEngine
             clone.name = original.name + "(Clone)";
             foreach (var pair in copies.Where(p => p.Key is Component && !(p.Key is Transform)))
                 for (Type type = pair.Key.GetType(); type != typeof(Component); type = type.BaseType)
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    foreach (FieldInfo field in type == typeof(MonoBehaviour) ? new FieldInfo[0] :
+                        type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (type == typeof(MonoBehaviour)) continue;
                         object value = field.GetValue(pair.Key);
                         if (value is Object reference && copies.TryGetValue(reference, out Object copy)) value = copy;
                         field.SetValue(pair.Value, value);
