@@ -144,10 +144,11 @@ public class InteractionController : MonoBehaviour {
 
     private static System.Collections.IEnumerator DisablePointer() {
         // Shortens the reach so the reticle shrinks, then restores the distance and stops growth
-        // once it is almost gone.
+        // once it is almost gone, unless interaction was enabled again in the meantime.
         pointer.maxReticleDistance = 3.44f;
         while (pointer.ReticleInnerDiameter > .0002f) {
             yield return new WaitForEndOfFrame();
+            if (!InteractionDisabled) { yield break; }
         }
         pointer.maxReticleDistance = initialDistance;
         pointer.reticleGrowthSpeed = 0;

@@ -68,6 +68,11 @@ public class PlayerTests
         Assert.False(InteractionController.InteractionDisabled);
         game.Run("move Player HeavySpawn", "look HeavyBall(Clone)", "key RightShift", "look MenuButton");
         Assert.True(InteractionController.InteractionDisabled);
+
+        game.Run("key RightShift", "look HeavyBall(Clone)", "wait 0.1", "key RightShift", "key RightShift",
+            "look MenuButton", "look", "wait 0.1", "look MenuButton", "wait 0.1");
+        Assert.False(InteractionController.InteractionDisabled);
+        Assert.True(reticle.ReticleInnerDiameter > 0);
     }
 
     [Fact]
