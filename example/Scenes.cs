@@ -178,10 +178,10 @@ public static class Scenes
         Button<UIButton>("InfoButton", menu, -1, -0.5f, 0, ButtonAction.INFO);
         Label<Animator>("InfoPanel", menu, -2, 0.5f).gameObject.AddComponent<InfoPanel>();
 
-        // The muted picture first, the unmuted one second, which shows at first.
+        // The unmuted picture first, which shows at first, the muted one second.
         Transform pictures = Node("Pictures", Button<MuteButton>("MuteButton", menu, 2, -0.5f, 0).transform).transform;
-        Label<Image>("MutedPicture", pictures).color = new Color(1, 1, 1, 0);
         Label<Image>("UnmutedPicture", pictures).color = new Color(1, 1, 1, 0.56f);
+        Label<Image>("MutedPicture", pictures).color = new Color(1, 1, 1, 0);
 
         // The pointer hits the knob; the toggle above it takes the gaze, the holder plays its clips.
         GameObject holder = Node("ControlToggle", menu, -2, -0.5f);
