@@ -56,7 +56,7 @@ public class LevelSetHolder : MonoBehaviour {
         // Shows the set that holds the restored level, e.g. level 6 is in set 1.
         setIdx = GameFlowController.selectedLevel / 4;
         SetToAnimatedObject();
-        SelectLevelButton();
+        buttonsList[setIdx][GameFlowController.selectedLevel % 4].Select();
     }
 
     /** Method performs swap between level sets */

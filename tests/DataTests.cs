@@ -4,7 +4,7 @@ using Xunit;
 
 public class DataTests
 {
-    static void WriteLevels(Session game, LevelData[] levels)
+    internal static void WriteLevels(Session game, LevelData[] levels)
     {
         using var stream = File.Create(Path.Combine(game.Folder, "levels.data"));
         new BinaryFormatter().Serialize(stream, new LevelDataList { levels = levels });

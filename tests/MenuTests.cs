@@ -25,6 +25,13 @@ public class MenuTests
 
         game.Run("look StartButton", "key RightShift", "wait 3");
         Assert.NotNull(Engine.Find("Tower8(Clone)"));
+
+        var levels = new LevelData[GameConstants.LEVELS_COUNT];
+        for (int i = 2; i < levels.Length; i++) levels[i].locked = i != 3;
+        DataTests.WriteLevels(game, levels);
+        game.Restart();
+        Assert.Single(game.Lines, line => line.EndsWith("LevelButtonSelect"));
+        Assert.Contains("anim Level2 LevelButtonSelect", game.Lines);
     }
 
     [Fact]
