@@ -87,12 +87,13 @@ public class PlayerController : MonoBehaviour {
 		// Ramps back to full speed in nine 0.1 s steps. For example, with initialSpeed 10 and
 		// coefficient 0.3, speed starts at 3 and rises by about 0.78 per step.
 		var acceleratingStep = (initialSpeed - playerSpeed) / 9;
-        while((playerSpeed += acceleratingStep) < initialSpeed)
+        // Entering another slow zone during the ramp stops it before the next step and keeps the
+        // slowed speed.
+        while(slowDownCount == 0 && (playerSpeed += acceleratingStep) < initialSpeed)
         {
-            // Entering another slow zone during the ramp stops it and keeps the slowed speed.
-            if (slowDownCount > 0) yield break;
 			yield return new WaitForSeconds(0.1f);
         }
+        if (slowDownCount > 0) yield break;
 		// Snaps to the exact target, since the last step can overshoot.
 		playerSpeed = initialSpeed;
 	}
@@ -160,8 +161,9 @@ public class PlayerController : MonoBehaviour {
             if (horizontalDir != 0 || verticalDir != 0) {
 				if (!isMoving) {
 					isMoving = true;
-                    // Keyboard walking always starts from the slowed speed and ramps up.
-                    Accelerate();
+                    // Keyboard walking starts from the slowed speed and ramps up; inside a slow zone
+                    // it keeps the zone's speed.
+                    if (slowDownCount == 0) Accelerate();
                     if (!GameFlowController.SoundMuted)
                     {
                         StartCoroutine(PlayStepsSound());

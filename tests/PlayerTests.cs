@@ -19,6 +19,9 @@ public class PlayerTests
         Assert.InRange(player.transform.position.x, 4, 5.5f);
         Assert.Equal(0f, player.transform.position.z, 3);
         Assert.Contains("sound Compass Steps", game.Lines);
+
+        game.Run("wait 0.1", "enter Player SlowZone", "axis Vertical 1 0.5");
+        Assert.Equal(1.5f, player.playerSpeed, 3);
     }
 
     [Fact]
@@ -50,6 +53,9 @@ public class PlayerTests
         Assert.InRange(player.playerSpeed, 1, 2.9f);
         game.Run("wait 0.6");
         Assert.Equal(3f, player.playerSpeed);
+
+        game.Run("hit Player Mud", "part Player Mud", "wait 0.15", "enter Player SlowZone", "wait 0.3");
+        Assert.Equal(1.5f, player.playerSpeed, 3);
     }
 
     [Fact]
