@@ -75,7 +75,7 @@ public class DefaultBlock : MonoBehaviour
 		}
 	}
 
-	void PlayDissapearAnimation(AudioClip clip, float volume)
+	void PlayDissapearAnimation(AudioClip clip, float volume, float delay = 2f)
 	{
 		if (!GameFlowController.SoundMuted)
 		{
@@ -83,14 +83,13 @@ public class DefaultBlock : MonoBehaviour
 			audioSource.PlayOneShot(clip, volume);
 		}
 
-		FadeAndDestroy(2f);
+		FadeAndDestroy(delay);
 	}
 
 	protected virtual void PlayDestroyAnimation()
 	{
 		GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
-		PlayDissapearAnimation(destroyClip, 1);
-		FadeAndDestroy(destroyClip.length);
+		PlayDissapearAnimation(destroyClip, 1, destroyClip.length);
 	}
 
 	void FadeAndDestroy(float delay = 2f)
