@@ -73,6 +73,11 @@ public class HighScoresController : MonoBehaviour {
                     break;
                 }
             }
+            // The entry shown earlier was taken out and not put back: the screen drops it too.
+            if (highlightedScoreIdx >= 0 && !levelScores.Contains(lastScore)) {
+                highlightedScoreIdx = -1;
+                RefreshHighScores();
+            }
         }
     }
 
