@@ -62,9 +62,8 @@ public class DataManager: MonoBehaviour
 
         formatter = new BinaryFormatter();
 
-        playerDataPath = Application.persistentDataPath + "/player.data";
-        // The names repeat FILENAME_PLAYER_DATA and FILENAME_LEVELS_DATA; keep them in step.
-        levelsDataPath = Application.persistentDataPath + "/levels.data"; ;
+        playerDataPath = Application.persistentDataPath + "/" + GameConstants.FILENAME_PLAYER_DATA;
+        levelsDataPath = Application.persistentDataPath + "/" + GameConstants.FILENAME_LEVELS_DATA;
 
         LoadPlayerData();
         LoadLevelDataList();

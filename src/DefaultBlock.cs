@@ -39,10 +39,10 @@ public class DefaultBlock : MonoBehaviour
 	{
 		// Landing on the floor destroys the block; a ball hit only marks it, so it scores full
 		// points once it later falls.
-		if (other.gameObject.CompareTag("Floor"))
+		if (other.gameObject.CompareTag(GameConstants.TAG_FLOOR))
 			DestroyBlock();
 
-		else if (other.gameObject.CompareTag("Ball") && other.gameObject.GetComponent<BallBehaviour>().IsActive)
+		else if (other.gameObject.CompareTag(GameConstants.TAG_BALL) && other.gameObject.GetComponent<BallBehaviour>().IsActive)
 		{
 			hitWithBall = true;
 
@@ -53,7 +53,7 @@ public class DefaultBlock : MonoBehaviour
 
 	protected void OnTriggerEnter(Collider other)
 	{
-		if (other.CompareTag("Bottom"))
+		if (other.CompareTag(GameConstants.TAG_BOTTOM))
 			DestroyBlock(true);
 	}
 

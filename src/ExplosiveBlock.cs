@@ -24,7 +24,7 @@ public class ExplosiveBlock : DefaultBlock
 	{
 		// Ball contacts never reach the base handler; with ignoreBallCollision set, a ball does
 		// nothing to this block.
-		if (other.gameObject.CompareTag("Ball"))
+		if (other.gameObject.CompareTag(GameConstants.TAG_BALL))
 		{
 			if (!ignoreBallCollision && 
 				other.gameObject.GetComponent<BallBehaviour>().IsActive)

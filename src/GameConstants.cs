@@ -75,9 +75,6 @@ public class GameConstants
     internal const string TAG_BOTTOM = "Bottom";
     internal const string TAG_FLOOR = "Floor";
 
-    /// <summary>
-    /// DataManager builds its paths from separate literals with the same names.
-    /// </summary>
     internal const string FILENAME_LEVELS_DATA = "levels.data";
     internal const string FILENAME_PLAYER_DATA = "player.data";    
 

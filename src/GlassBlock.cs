@@ -14,7 +14,7 @@ public class GlassBlock : ExplosiveBlock
 		base.OnCollisionEnter(other);
 
 		// Every ball contact scales the ball's velocity to 70%.
-		if (other.gameObject.CompareTag("Ball"))
+		if (other.gameObject.CompareTag(GameConstants.TAG_BALL))
 			other.gameObject.GetComponent<BallBehaviour>().ballRigidbody.velocity *= 0.7f;
 	}
 

@@ -12,7 +12,7 @@ public class InfoPanel : MonoBehaviour {
     internal void HandleAppearance() {
         // The state flips after the animation is chosen, so the first call plays the appear
         // animation.
-        GetComponent<Animator>().Play(isOpened ? "InfoPanelDisappear" : "InfoPanelAppear");
+        GetComponent<Animator>().Play(isOpened ? GameConstants.ANIM_INFO_DISAPPEAR : GameConstants.ANIM_INFO_APPEAR);
         isOpened = !isOpened;
     }
 }

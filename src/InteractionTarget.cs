@@ -17,7 +17,7 @@ public class InteractionTarget : EventTrigger {
     /** Indicates if this game entity is ui button for switching control mode */
     private void Start() {
         // Needs the toggle object to carry the "Toggle" tag.
-        isToggleButton = gameObject.CompareTag("Toggle");
+        isToggleButton = gameObject.CompareTag(GameConstants.TAG_TOGGLE);
     }
 
     /** Checks distance to target if interaction gets enabled */

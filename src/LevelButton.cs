@@ -48,7 +48,7 @@ public class LevelButton : UIButton {
         // save selected button as this button
         LevelSetHolder.selectedButton = this;
 
-        Animator.Play("LevelButtonSelect");
+        Animator.Play(GameConstants.ANIM_LEVEL_BUTTON_SELECT);
     }
 
     /** Deselects level button by playing animation */
@@ -58,7 +58,7 @@ public class LevelButton : UIButton {
 
         isSelected = false;
 
-        Animator.Play("LevelButtonDeselect");
+        Animator.Play(GameConstants.ANIM_LEVEL_BUTTON_DESELECT);
     }
 
     /** Attempts to select a button on click */

@@ -65,7 +65,7 @@ public class LevelSetHolder : MonoBehaviour {
         swapForNext = next;
         DeselectLevelButton();
         // calls SwapSet method via animation event
-        animator.Play("LevelSetSwap");
+        animator.Play(GameConstants.ANIM_LEVEL_SET_SWAP);
     }
 
     /**

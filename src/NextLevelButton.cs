@@ -4,6 +4,6 @@ public class NextLevelButton : UIButton {
     internal void Appear() {
         // The object must be activated before the animator can play.
         gameObject.SetActive(true);
-        Animator.Play("ButtonAppear");
+        Animator.Play(GameConstants.ANIM_BUTTON_APPEAR);
     }
 }

@@ -54,10 +54,10 @@ public class PlayerController : MonoBehaviour {
 	void TryToInteract () {
         GameObject curObj = GvrPointerInputModule.CurrentRaycastResult.gameObject;
 		if (curObj != null) {
-			if (curObj.CompareTag("Ball")) {
+			if (curObj.CompareTag(GameConstants.TAG_BALL)) {
 				InteractionController.InteractionBlocked = true;
 				curObj.GetComponent<BallBehaviour>().Grab(playerHand);
-			} else if (curObj.CompareTag("UIButton")) {
+			} else if (curObj.CompareTag(GameConstants.TAG_UI_BUTTON)) {
 				var btn = curObj.GetComponent<UIButton>();
 				if (btn == null) {
 					btn = curObj.transform.parent.GetComponentInParent<UIButton>();
@@ -116,7 +116,7 @@ public class PlayerController : MonoBehaviour {
 		// The button must be held for 0.35 s before walking starts. An earlier release counts as a
 		// click instead.
 		while ((preparingTimer -= Time.deltaTime) > 0) {
-			if (Input.GetButtonUp("Fire1")) {
+			if (Input.GetButtonUp(GameConstants.ACTION_BUTTON)) {
 				OnCardboardClick();
 				preparingToMove = canMove = false;
 				yield break;
@@ -135,7 +135,7 @@ public class PlayerController : MonoBehaviour {
     }
 	void TryToMove () {
 		if (InteractionController.IsCardboardSet()) { // Move by headset tilt
-			if (Input.GetButton("Fire1")) {
+			if (Input.GetButton(GameConstants.ACTION_BUTTON)) {
 				if (!canMove) {
 					if (!preparingToMove) {
 						preparingToMove = true;
@@ -152,7 +152,7 @@ public class PlayerController : MonoBehaviour {
                 }
 				RotateCompass();
 				MakeStepViaCardboard();
-			} else if (canMove && Input.GetButtonUp("Fire1")) {
+			} else if (canMove && Input.GetButtonUp(GameConstants.ACTION_BUTTON)) {
                 canMove = isMoving = false;
             }
 		} else { // Move by wasd

@@ -131,7 +131,7 @@ public class ScoreCounter : MonoBehaviour {
         if (levelCompleted) { return; }
         levelCompleted = true;
         destroyedText.color = levelText.color;
-        completedText.GetComponent<Animator>().Play("TextAppearing");
+        completedText.GetComponent<Animator>().Play(GameConstants.ANIM_TEXT_APPEARING);
         GameFlowController.UnlockNextLevel();
         FindObjectOfType<WinEvent>().Play();
     }

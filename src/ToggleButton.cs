@@ -52,10 +52,10 @@ public class ToggleButton : UIButton {
             isDisabled = true;
             // switches depending on the case
             if (InteractionController.IsCardboardSet()) {
-                Animator.Play("ToggleDown");
+                Animator.Play(GameConstants.ANIM_TOGGLE_DOWN);
             }
             else {
-                Animator.Play("ToggleUp");
+                Animator.Play(GameConstants.ANIM_TOGGLE_UP);
             }
             InteractionController.ToggleControlMode();
             // Needs a PlayerController in the scene.

@@ -52,7 +52,7 @@ public class UIButton : MonoBehaviour {
 
     /** Plays animation of click, interaction with this button */
     public virtual void Click() {
-        Animator.Play("UIButtonClick");
+        Animator.Play(GameConstants.ANIM_UI_BUTTON_CLICK);
     }
 
     /** Is called by EventTrigger when player makes a click */
