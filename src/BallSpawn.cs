@@ -84,7 +84,7 @@ public class BallSpawn : MonoBehaviour
         ball.PlaySpawnAnimation();
 
         // The first ball appears after 0.1 s, later ones 3 s after the previous ball was taken.
-        spawnTimer = 3f;
+        spawnTimer = GameConstants.TIME_BALL_SPAWN;
     }
 
     internal void StartSpawning(bool ballTaken = false)

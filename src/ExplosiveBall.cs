@@ -28,7 +28,7 @@ class ExplosiveBall : BallBehaviour
 
     IEnumerator Explode()
     {
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(GameConstants.TIME_EXPLOSIVE_BALL_DELAY);
 
         GetComponent<MeshRenderer>().enabled = false;
         GetComponent<ParticleSystem>().Play();

@@ -44,7 +44,7 @@ public class ExplosiveBlock : DefaultBlock
 
 	void ExplodeWithDelay()
 	{
-		StartCoroutine(ExplodeAction(0.3f));
+		StartCoroutine(ExplodeAction(GameConstants.TIME_EXPLOSIVE_BLOCK_DELAY));
 	}
 
 	IEnumerator ExplodeAction(float delay)

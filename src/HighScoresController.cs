@@ -24,10 +24,10 @@ public class HighScoresController : MonoBehaviour {
     private int highlightedScoreIdx = -1;
     /** Method calls when scores have just been presented on the screen */
     private void Start() {
-        scoresTexts = new Text[3];
+        scoresTexts = new Text[GameConstants.HIGHSCORES_COUNT];
         // Takes the first three children in order; the object needs at least three children
         // carrying a Text component.
-        for (int i = 0; i < 3; scoresTexts[i] = transform.GetChild(i++).GetComponent<Text>());
+        for (int i = 0; i < GameConstants.HIGHSCORES_COUNT; scoresTexts[i] = transform.GetChild(i++).GetComponent<Text>());
         // Taken from the first line only, so all three lines share its starting color.
         defaultColor = scoresTexts[0].color;
 
@@ -52,7 +52,7 @@ public class HighScoresController : MonoBehaviour {
     IEnumerator HighScoresHandler() {
         while (true) {
             // wait 2 seconds before checking the current score
-            yield return new WaitForSeconds(2);
+            yield return new WaitForSeconds(GameConstants.TIME_SCORES_REFRESH);
 
             // Remove works by reference, so only the array inserted earlier is taken out; on the
             // first pass lastScore is null and nothing is removed.
@@ -95,9 +95,9 @@ public class HighScoresController : MonoBehaviour {
 
     /** Saves high score list to DataManager */
     internal void SaveHighScore() {
-        int[][] arr = new int[3][];
+        int[][] arr = new int[GameConstants.HIGHSCORES_COUNT][];
         // Only the top three are saved; the list must hold at least three entries.
-        for (int i = 0; i < 3; i++) { arr[i] = levelScores[i]; }
+        for (int i = 0; i < GameConstants.HIGHSCORES_COUNT; i++) { arr[i] = levelScores[i]; }
         DataManager.LevelScores = arr;
     }
 

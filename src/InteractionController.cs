@@ -130,7 +130,7 @@ public class InteractionController : MonoBehaviour {
     private static void CheckForInteractionTarget() {
         GameObject result = GvrPointerInputModule.CurrentRaycastResult.gameObject;
         // Layer 5 is Unity's built-in UI layer.
-        if (result != null && result.layer == 5) {
+        if (result != null && result.layer == GameConstants.IDX_LAYER_UI) {
             EnableInteraction();
         }
     }
@@ -138,7 +138,7 @@ public class InteractionController : MonoBehaviour {
     /** Compares distance to interaction target at the moment */
     internal static void HandleInteractionDistance(float distance) {
         // Targets farther than 4 units from the camera are out of reach.
-        if (distance > 4) { DisableInteraction(); }
+        if (distance > GameConstants.INTERACTION_DISTANCE) { DisableInteraction(); }
         else { EnableInteraction(); }
     }
 

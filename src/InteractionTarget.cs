@@ -41,7 +41,7 @@ public class InteractionTarget : EventTrigger {
     public override void OnPointerEnter(PointerEventData data) {
         pointerIsOn = true;
         // Targets outside the UI layer are gated by distance, UI elements never are.
-        if (gameObject.layer != 5) {
+        if (gameObject.layer != GameConstants.IDX_LAYER_UI) {
             StartCoroutine(CheckDistancePeriodically());
         }
         else {

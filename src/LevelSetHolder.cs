@@ -31,12 +31,12 @@ public class LevelSetHolder : MonoBehaviour {
         animator = GetComponent<Animator>();
         // splitting levels into the sets
         for (int i = 0; i < setsCount; i++) {
-            buttonsList[i] = new LevelButton[4];
+            buttonsList[i] = new LevelButton[GameConstants.LEVELS_PER_SET];
             Transform tmp = transform.GetChild(i + 1);
-            for (int j = 0; j < 4; j++) {
+            for (int j = 0; j < GameConstants.LEVELS_PER_SET; j++) {
                 buttonsList[i][j] = tmp.GetChild(j).GetComponent<LevelButton>();
                 // Level index is set * 4 + slot, e.g. set 2, slot 1 gives level 9.
-                buttonsList[i][j].SetLevelIndex(i * 4 + j);
+                buttonsList[i][j].SetLevelIndex(i * GameConstants.LEVELS_PER_SET + j);
             }
         }
     }
@@ -54,9 +54,9 @@ public class LevelSetHolder : MonoBehaviour {
             but.Initialize();
         }
         // Shows the set that holds the restored level, e.g. level 6 is in set 1.
-        setIdx = GameFlowController.selectedLevel / 4;
+        setIdx = GameFlowController.selectedLevel / GameConstants.LEVELS_PER_SET;
         SetToAnimatedObject();
-        buttonsList[setIdx][GameFlowController.selectedLevel % 4].Select();
+        buttonsList[setIdx][GameFlowController.selectedLevel % GameConstants.LEVELS_PER_SET].Select();
     }
 
     /** Method performs swap between level sets */
@@ -102,7 +102,7 @@ public class LevelSetHolder : MonoBehaviour {
     private static void SelectLevelButton() {
         // Picks the highest unlocked level in the set; if all four are locked, nothing is
         // selected.
-        for (int i = 4; i > 0; i--) {
+        for (int i = GameConstants.LEVELS_PER_SET; i > 0; i--) {
             if (!buttonsList[setIdx][i - 1].isLocked) {
                 buttonsList[setIdx][i - 1].Select();
                 break;

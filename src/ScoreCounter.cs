@@ -120,7 +120,7 @@ public class ScoreCounter : MonoBehaviour {
         destroyedText.text = ratio + "%";
         scoreText.text = ((int)playerScore) + "";
         // The level counts as completed above 94% destroyed.
-        if (ratio > 94) {
+        if (ratio > GameConstants.PERCENT_FOR_WIN) {
             SetLevelCompleted();
         }
     }

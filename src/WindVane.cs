@@ -71,7 +71,7 @@ public class WindVane : MonoBehaviour
 			GameFlowController.activeTower.maxWindForce);
 		
 		// The change is spread over 3 s of fixed steps, e.g. 150 steps at 0.02 s.
-		int stepsCount = (int)(3f / Time.fixedDeltaTime);
+		int stepsCount = (int)(GameConstants.TIME_WINDVANE_CHANGE / Time.fixedDeltaTime);
 		float currentDirection = windDirectionObject.forward.y;
 		float targetDirection = Random.Range(currentDirection - GameFlowController.activeTower.maxWindChangeAngle, 
 			currentDirection + GameFlowController.activeTower.maxWindChangeAngle);
