@@ -22,16 +22,16 @@ public class CatapultMovement: CatapultRotation
         RectTransform rectTransform = catapultArea.GetComponent<RectTransform>();
         // The rect corners are turned into world points; the catapult's half scale is taken off
         // each side so its edges stay inside.
-        Vector3 localMin = catapultArea.transform.TransformPoint(rectTransform.rect.min);
-        Vector3 localMax = catapultArea.transform.TransformPoint(rectTransform.rect.max);
+        Vector3 worldMin = catapultArea.transform.TransformPoint(rectTransform.rect.min);
+        Vector3 worldMax = catapultArea.transform.TransformPoint(rectTransform.rect.max);
 
         Vector3 localScale = transform.localScale;
-        minPos.x = localMin.x + localScale.x / 2f;
-        maxPos.x = localMax.x - localScale.x / 2f;
+        minPos.x = worldMin.x + localScale.x / 2f;
+        maxPos.x = worldMax.x - localScale.x / 2f;
         // Z uses max for the lower bound and min for the upper, which fits an area whose local y
         // maps to descending world z.
-        minPos.z = localMax.z + localScale.z / 2f;
-        maxPos.z = localMin.z - localScale.z / 2f;
+        minPos.z = worldMax.z + localScale.z / 2f;
+        maxPos.z = worldMin.z - localScale.z / 2f;
     }
 
     protected override void Step()

@@ -14,10 +14,10 @@ public class MuteButton : UIButton {
     /** Sets up images at start. */
     private void Start() {
         // Needs two Image components under child 0, in unmuted then muted order.
-        Image[] tuple = transform.GetChild(0).GetComponentsInChildren<Image>();
+        Image[] images = transform.GetChild(0).GetComponentsInChildren<Image>();
         // first is always the picture currently showing; it fades out while second fades in.
-        first = tuple[GameFlowController.SoundMuted ? 1 : 0];
-        second = tuple[GameFlowController.SoundMuted ? 0 : 1];
+        first = images[GameFlowController.SoundMuted ? 1 : 0];
+        second = images[GameFlowController.SoundMuted ? 0 : 1];
         if (GameFlowController.SoundMuted) {
             // When muted at start, the pair is swapped and faded once so the muted picture shows.
             SwapImages();

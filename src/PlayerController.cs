@@ -203,17 +203,17 @@ public class PlayerController : MonoBehaviour {
 		stepsAudioSource.Pause();
 	}
 	bool MovingBack() {
-		var zAngle = Camera.main.transform.eulerAngles.x;
-		if (zAngle > angleBoundsBack[0] - 100 && zAngle < angleBoundsBack[1]) {
+		var xAngle = Camera.main.transform.eulerAngles.x;
+		if (xAngle > angleBoundsBack[0] - 100 && xAngle < angleBoundsBack[1]) {
 			// Pitch from 239 to 353 degrees walks backward. Here 346 gives 0.5, and values below
 			// 339 give more than 1, which is clamped later.
-			speedCoeff = (angleBoundsBack[1] - zAngle) / (angleBoundsBack[1] - angleBoundsBack[0]);
+			speedCoeff = (angleBoundsBack[1] - xAngle) / (angleBoundsBack[1] - angleBoundsBack[0]);
 			return true;
 		}
 		// Shifts the pitch so that 353 becomes 0. For example, 5 becomes 12, and 12/22 gives about
 		// 0.55.
-		zAngle += zAngle > angleBoundsBack[1] ? -angleBoundsBack[1] : 360 - angleBoundsBack[1];
-		speedCoeff = zAngle / (375 - angleBoundsBack[1]);
+		xAngle += xAngle > angleBoundsBack[1] ? -angleBoundsBack[1] : 360 - angleBoundsBack[1];
+		speedCoeff = xAngle / (375 - angleBoundsBack[1]);
 		return false;
 	}
 	bool MovingSideward (out bool right) {
